@@ -1,7 +1,6 @@
 using ProjectLegolas.Accounts.Dtos;
 using ProjectLegolas.Accounts.Entities;
 using ProjectLegolas.Journal.Entities;
-using ProjectLegolas.Journal.Services.Ledger;
 using System.Linq.Expressions;
 
 namespace ProjectLegolas.Accounts.Data;
@@ -170,13 +169,14 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
                 BusinessId = accountTreeRequest.BusinessId,
                 Nature = item.Nature,
                 Number = item.Number,
-                IsTransactional = item.IsTransactional
+                IsTransactional = item.IsTransactional,
+                IsProfitCenterEligible = item.IsProfitCenterEligible
             };
             accounts.Add(account);
 
-            if (item.Children?.Length > 0)
+            if (item.Accounts?.Length > 0)
             {
-                accounts.AddRange(GetAccountsToAdd(account, item.Children));
+                accounts.AddRange(GetAccountsToAdd(account, item.Accounts));
             }
         }
 
@@ -321,8 +321,8 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
     }
 
     /// <summary>
-    /// Each child inherits BusinessId and ParentId from the account built just above it, and
-    /// nesting has no depth limit because the method recurses into Children.
+    /// Each child inherits BusinessId, ParentId and Nature from the account built just above it, and
+    /// nesting has no depth limit because the method recurses into Accounts.
     /// </summary>
     protected virtual List<TAccount> GetAccountsToAdd(Account parent, IEnumerable<AccountTreeRequest.AddAccountRequest> children)
     {
@@ -335,16 +335,17 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
                 Note = child.Note,
                 Id = AccountId.New(),
                 BusinessId = parent.BusinessId,
-                Nature = child.Nature,
+                Nature = parent.Nature,
                 ParentId = parent.Id,
                 Number = child.Number,
-                IsTransactional = child.IsTransactional
+                IsTransactional = child.IsTransactional,
+                IsProfitCenterEligible = child.IsProfitCenterEligible
             };
             accounts.Add(account);
 
-            if (child.Children?.Length > 0)
+            if (child.Accounts?.Length > 0)
             {
-                accounts.AddRange(GetAccountsToAdd(account, child.Children));
+                accounts.AddRange(GetAccountsToAdd(account, child.Accounts));
             }
         }
 
@@ -357,5 +358,32 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
     public virtual Task<TAccount?> TryFindFrequentlyUsedAccountAsync(Guid businessId, CommonAccountOption option, CancellationToken cancellationToken = default)
     {
         return Task.FromResult(default(TAccount));
+    }
+
+    /// <summary>
+    /// The base implementation always returns null. Overrides supply the lookup.
+    /// </summary>
+    public virtual Task<TAccount?> TryFindFrequentlyUsedParentAccountAsync(Guid businessId, CommonAccountOption option, CancellationToken cancellationToken = default)
+    {
+        return Task.FromResult(default(TAccount));
+    }
+
+    /// <summary>
+    /// The Try lookup, or an InvalidOperationException when it finds no account.
+    /// </summary>
+    public virtual async Task<TAccount> FindFrequentlyUsedAccountAsync(Guid businessId, CommonAccountOption option, CancellationToken cancellationToken = default)
+    {
+        return await TryFindFrequentlyUsedAccountAsync(businessId, option, cancellationToken)
+               ?? throw new InvalidOperationException($"Account for option {option} not found.");
+    }
+
+    public virtual Task<BalanceSummaryResponse[]> GetBalanceSheetAsync(Guid businessId, GetBalanceSummaryQuery query, CancellationToken cancellationToken = default)
+    {
+        return Repository.CalculateBalanceSummaryAsync(businessId, query, null, cancellationToken);
+    }
+
+    public virtual Task<BalanceSummaryResponse[]> GetTrialBalanceAsync(Guid businessId, GetBalanceSummaryQuery query, CancellationToken cancellationToken = default)
+    {
+        return Repository.CalculateBalanceSummaryAsync(businessId, query, null, cancellationToken);
     }
 }

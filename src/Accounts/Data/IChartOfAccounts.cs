@@ -71,3 +71,8 @@ public interface IChartOfAccounts<TAccount> where TAccount : Account
     Task<BalanceSummaryResponse[]> GetBalanceSheetAsync(Guid businessId, GetBalanceSummaryQuery query, CancellationToken cancellationToken = default);
     Task<BalanceSummaryResponse[]> GetTrialBalanceAsync(Guid businessId, GetBalanceSummaryQuery query, CancellationToken cancellationToken = default);
 }
+
+/// <summary>
+/// The chart of accounts over the base Account type.
+/// </summary>
+public interface IChartOfAccounts : IChartOfAccounts<Account>;

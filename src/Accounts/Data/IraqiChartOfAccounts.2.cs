@@ -9,7 +9,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
     /// Maps an option to its parent number and Arabic account name. Only six options have entries
     /// here; any other option, such as Cash or Vendors, throws NotImplementedException.
     /// </summary>
-    private (string parentNumber, string name) GetDetailsForFrequentOption(CommonAccountOption option) => option switch
+    private (string parentNumber, string name) GetFrequentlyUsedAccountNumberAndName(CommonAccountOption option) => option switch
     {
         CommonAccountOption.GivenDiscount => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.GivenDiscount], "الخصم الممنوح"),
         CommonAccountOption.ReceivedDiscount => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.ReceivedDiscount], "الخصم المكتسب"),

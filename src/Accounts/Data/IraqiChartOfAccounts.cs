@@ -3,8 +3,6 @@ using System.Linq.Expressions;
 using ProjectLegolas.Accounts.DataTransferObjects;
 using ProjectLegolas.Accounts.Dtos;
 using ProjectLegolas.Accounts.Entities;
-using ProjectLegolas.Accounts.Exceptions;
-using ProjectLegolas.Accounts.Extensions;
 using ProjectLegolas.Accounts.Transactions;
 
 namespace ProjectLegolas.Accounts.Data;

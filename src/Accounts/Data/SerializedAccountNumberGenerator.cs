@@ -17,6 +17,7 @@ public class SerializedAccountNumberGenerator<TAccount>(
             ParentId = account.ParentId,
             BusinessId = account.BusinessId,
             Limit = 1,
+            Sort = "-id",
         }, cancellationToken)).FirstOrDefault();
 
         // With no existing account under this parent and business, numbering starts from "0", so
@@ -40,6 +41,7 @@ public class SerializedAccountNumberGenerator<TAccount>(
             ParentId = parentId,
             BusinessId = businessId,
             Limit = 1,
+            Sort = "-id",
         }, cancellationToken)).FirstOrDefault();
 
         var lastNumber = nextAccount?.Number ?? "0";

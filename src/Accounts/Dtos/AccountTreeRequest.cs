@@ -1,10 +1,11 @@
+using ProjectLegolas.Accounts.DataTransferObjects;
 using ProjectLegolas.Accounts.Entities;
 
 namespace ProjectLegolas.Accounts.Dtos;
 
 /// <summary>
 /// Describes a whole account tree to create for a single business. Nesting is expressed through
-/// Children.
+/// Accounts.
 /// </summary>
 public class AccountTreeRequest
 {
@@ -29,6 +30,21 @@ public class AccountTreeRequest
         /// <summary>
         /// Null or empty means a leaf account.
         /// </summary>
-        public AddAccountRequest[]? Children { get; set; }
+        public AddAccountRequest[]? Accounts { get; set; }
+
+        public AccountOptionalData? OptionalData { get; set; }
+
+        public bool IsForDraft { get; set; }
     }
+
+    /// <summary>
+    /// The period's final profit account, placed among the roots of a seeded tree.
+    /// </summary>
+    public static readonly AddAccountRequest FinalProfitAccount = new()
+    {
+        Name = "الربح النهائي للفترة",
+        Number = "27",
+        Nature = AccountNature.CreditNormal,
+        IsTransactional = true
+    };
 }

@@ -37,7 +37,7 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
         if (!success) throw new InvalidOperationException(reason);
     }
 
-    public virtual async Task<(bool success, string reason)> TryAppendAsync<TAccount>(TTransaction transaction,
+    public virtual async Task<(bool success, string error)> TryAppendAsync<TAccount>(TTransaction transaction,
         CancellationToken cancellationToken = default) where TAccount : Account
     {
         if (!transaction.IsValid()) return (false, "InvalidTransaction");
@@ -180,7 +180,7 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
         return AppendAsync<Account>(transaction, cancellationToken);
     }
 
-    public virtual Task<(bool success, string reason)> TryAppendAsync(TTransaction transaction,
+    public virtual Task<(bool success, string error)> TryAppendAsync(TTransaction transaction,
         CancellationToken cancellationToken = default)
     {
         return TryAppendAsync<Account>(transaction, cancellationToken);

@@ -47,7 +47,7 @@ public class Journal : IJournal
         }
     }
 
-    public virtual async Task<(bool Success, string Error)> TryAppendAsync<TAccount, TTransaction>(
+    public virtual async Task<(bool success, string error)> TryAppendAsync<TAccount, TTransaction>(
         TTransaction transaction,
         CancellationToken cancellationToken = default)
         where TAccount : Account
@@ -163,7 +163,7 @@ public class Journal : IJournal
         );
     }
 
-    public virtual Task<(bool Success, string Error)> TryAppendAsync<TTransaction>(
+    public virtual Task<(bool success, string error)> TryAppendAsync<TTransaction>(
         TTransaction transaction,
         CancellationToken cancellationToken = default)
         where TTransaction : Transaction, new()
@@ -378,25 +378,27 @@ public class Journal : IJournal
                 })
             .ToArray();
 
-        decimal running = default;
+        decimal opening = default;
 
         // The opening balance is fetched only when the page came back full (at least Take rows). A
         // shorter page is treated as holding the whole history, so the running balance starts from
-        // zero. The sums cover entries before the timestamp of the last entry in the page, which
-        // is the latest one because entries are sorted by timestamp.
+        // zero. The sums cover entries before the timestamp of the first entry in the page, which
+        // is the earliest one because entries are sorted by timestamp.
         if (accountStatements.Length >= query.Take)
         {
             Dictionary<JournalEntryType, Amount>
-                sums = await JournalEntryRepository.GetSumByTypeBeforeAsync(query.AccountId, query.Currency, entries[^1].Timestamp, cancellationToken);
-            running = CalculateRunningBalance(account.Nature, sums);
+                sums = await JournalEntryRepository.GetSumByTypeBeforeAsync(query.AccountId, query.Currency, entries[0].Timestamp, cancellationToken);
+            opening = CalculateRunningBalance(account.Nature, sums);
         }
+
+        decimal running = opening;
 
         foreach (AccountStatement journalEntry in accountStatements)
         {
             // Sign rule: on a debit-nature account, debits are negative and credits positive; on a
             // credit-nature account it is the reverse. Example for a debit-nature account starting
             // at 0: a credit of 100 gives a running balance of 100, then a debit of 40 gives 60.
-            decimal balance = account.Nature is AccountNature.Debit
+            decimal balance = account.Nature is AccountNature.DebitNormal
                 ? journalEntry.Type is JournalEntryType.Debit ? -journalEntry.Amount.Value : journalEntry.Amount.Value
                 : journalEntry.Type is JournalEntryType.Credit ? -journalEntry.Amount.Value : journalEntry.Amount.Value;
             running += balance;
@@ -404,8 +406,8 @@ public class Journal : IJournal
         }
 
         // The carried-forward line is added only for a full, unpaginated page with a non-zero
-        // running balance. In every other case the rows are returned as they are.
-        if (accountStatements.Length < query.Take || query.IsPaginated || running == decimal.Zero)
+        // opening balance. In every other case the rows are returned as they are.
+        if (accountStatements.Length < query.Take || query.IsPaginated || opening == decimal.Zero)
         {
             return accountStatements;
         }
@@ -417,13 +419,13 @@ public class Journal : IJournal
             new AccountStatement
             {
                 Id = JournalEntryId.Empty,
-                Amount = Amount.From(running),
+                Amount = Amount.From(opening),
                 Note = "رصيد مدور",
                 TransactionType = "StartingBalance",
                 Timestamp = accountStatements[0].Timestamp,
                 TransactionId = null,
-                Type = account.Nature is AccountNature.Debit ? JournalEntryType.Debit : JournalEntryType.Credit,
-                Balance = running,
+                Type = account.Nature is AccountNature.DebitNormal ? JournalEntryType.Debit : JournalEntryType.Credit,
+                Balance = opening,
                 ProfitCenter = null,
             },
 
@@ -440,7 +442,7 @@ public class Journal : IJournal
     protected virtual decimal CalculateRunningBalance(AccountNature nature, Dictionary<JournalEntryType, Amount> sum)
     {
         return sum
-            .Select(x => nature is AccountNature.Debit
+            .Select(x => nature is AccountNature.DebitNormal
                 ? x.Key == JournalEntryType.Debit ? -x.Value.Value : x.Value.Value
                 : x.Key == JournalEntryType.Credit ? -x.Value.Value : x.Value.Value)
             .Sum();

@@ -35,7 +35,7 @@ public class InventoryLossTransaction : Transaction
     /// Only the request type, a non-empty business id and a positive amount are checked. A zero
     /// amount fails as "NonPositiveMoney".
     /// </summary>
-    protected override (bool isValid, string reason) IsValid<TTransaction, TRequest>(TRequest request)
+    protected override (bool isValid, string message) IsValid<TTransaction, TRequest>(TRequest request)
     {
         if (request is not IInventoryLossRequest r)
             return (false, "NotInventoryLossRequest");

@@ -26,12 +26,12 @@ public class OpeningBalanceTransaction : Transaction
         _journalEntries.Clear();
 
 
-        // Apply to capital account (negative entry, except when it is a Debit opening balance, it has to be positive..)
+        // Apply to capital account, on the side opposite the new account
         Apply(new JournalEntry()
         {
             AccountId = CaptialAccountId,
             Money = Money,
-            Type = openingBalanceRequest.BalanceState == JournalEntryType.Debit ? JournalEntryType.Debit : JournalEntryType.Credit,
+            Type = openingBalanceRequest.BalanceState == JournalEntryType.Debit ? JournalEntryType.Credit : JournalEntryType.Debit,
             TransactionId = Id,
             TransactionType = "OpeningBalanceTransaction",
             Timestamp = Timestamp
@@ -64,7 +64,7 @@ public class OpeningBalanceTransaction : Transaction
     /// Checks run in order and the first failure wins; the request's accounts must differ and its
     /// amount must be above zero.
     /// </summary>
-    protected override (bool isValid, string? errorMessage) IsValid<TTransaction, TRequest>(TRequest request)
+    protected override (bool isValid, string message) IsValid<TTransaction, TRequest>(TRequest request)
     {
         if (request is not Dtos.IOpeningBalanceRequest openingBalanceRequest)
         {

@@ -1,12 +1,4 @@
 using ProjectLegolas.Accounts.Entities;
-using ProjectLegolas.Entities.Accounts;
-using ProjectLegolas.Entities.Base;
-using ProjectLegolas.Entities.Contacts;
-using ProjectLegolas.Entities.Exceptions;
-using ProjectLegolas.Entities.Exceptions.Transactions;
-using ProjectLegolas.Entities.Monetary;
-using ProjectLegolas.Entities.Taxes;
-using ProjectLegolas.Entities.Users;
 using ProjectLegolas.Journal.Dtos;
 using ProjectLegolas.Monetary;
 
