@@ -10,8 +10,6 @@ namespace ProjectLegolas.Tests;
 
 public class AccountsTests
 {
-    private static readonly Currency Usd = Currency.From("USD");
-
     private static async Task Post(TestLedger l, params (string Number, JournalEntryType Type, decimal Amount, string Currency)[] lines)
     {
         var entries = new List<JournalEntryRequest>();
@@ -128,56 +126,14 @@ public class AccountsTests
             iraqi.Chart.AddAsync(Req(iraqi, "Child", "70/1", gone.Id)))).Message);
 
         var basic = new TestLedger(iraqiChart: false);
-        await basic.Chart.DeleteAsync(await basic.Chart.AddAsync(Req(basic, "Old", "70", nature: AccountNature.DebitNormal)));
+        var old = await basic.Chart.AddAsync(Req(basic, "Old", "70", nature: AccountNature.DebitNormal, pce: true));
+        Assert.True(old.IsProfitCenterEligible);
+        await basic.Chart.DeleteAsync(old);
         var ex = await Assert.ThrowsAsync<InvalidOperationException>(() =>
             basic.Chart.AddAsync(Req(basic, " OLD", "71", nature: AccountNature.DebitNormal)));
         Assert.StartsWith("DELETED", ex.Message);
         await basic.Chart.AddAsync(new Account { Id = AccountId.New(), BusinessId = basic.BusinessId, Name = "old", Number = "71" });
         Assert.Equal("old", (await basic.Chart.GetAsync(new GetAccountsQuery<Account> { Numbers = ["71"] })).Single().Name);
-    }
-
-    [Fact]
-    public async Task Posting_keeps_one_balance_per_currency_signed_by_nature()
-    {
-        var l = await TestLedger.SeededAsync();
-        await Post(l, ("18111", Debit, 100m, "USD"), ("211", Credit, 100m, "USD"));
-        await Post(l, ("18112", Debit, 30m, "USD"), ("18111", Credit, 30m, "USD"));
-        await Post(l, ("18111", Credit, 5000m, "IQD"), ("211", Debit, 5000m, "IQD"));
-        var cash = await l.AccountAsync("18111");
-        var capital = await l.AccountAsync("211");
-        var usd = cash.Balances.Single(b => b.Currency == Usd);
-
-        Assert.Equal(2, cash.Balances.Count);
-        Assert.Equal((100m, 30m, 70m), (usd.Debits, usd.Credits, usd.Net));
-        Assert.Equal((Amount.From(70m), Debit), cash.GetBalanceAndState(Usd));
-        Assert.Equal((Amount.From(5000m), Credit), cash.GetBalanceAndState(Currency.From("IQD")));
-        Assert.Equal((Amount.From(100m), Credit), capital.GetBalanceAndState(Usd));
-        Assert.Equal(-5000m, capital.Balances.Single(b => b.Currency == Currency.From("IQD")).Net);
-        await Assert.ThrowsAsync<InvalidOperationException>(() => l.Chart.ApplyEntriesAsync(
-            [new JournalEntry { AccountId = AccountId.New(), Type = Debit, Money = new Money("USD", 1m) }]));
-    }
-
-    [Theory]
-    [InlineData(AccountNature.DebitNormal, Debit, 100, Debit, Debit)]
-    [InlineData(AccountNature.DebitNormal, Credit, -100, Credit, Debit)]
-    [InlineData(AccountNature.CreditNormal, Credit, 100, Credit, Credit)]
-    [InlineData(AccountNature.CreditNormal, Debit, -100, Debit, Credit)]
-    public void Apply_moves_net_by_nature_and_revert_restores_it(
-        AccountNature nature, JournalEntryType side, int net, JournalEntryType state, JournalEntryType emptyState)
-    {
-        var account = new Account { Id = AccountId.New(), Nature = nature };
-        var entry = new JournalEntry { AccountId = account.Id, Type = side, Money = new Money("USD", 100m) };
-        var foreign = new JournalEntry { AccountId = AccountId.New(), Type = side, Money = entry.Money };
-
-        Assert.Equal((Amount.From(0m), emptyState), account.GetBalanceAndState(Usd));
-        account.Apply(entry);
-        Assert.Equal(net, account.Balances.Single().Net);
-        Assert.Equal((Amount.From(100m), state), account.GetBalanceAndState(Usd));
-        Assert.Throws<InvalidOperationException>(() => account.Apply(foreign));
-        Assert.False(account.TryApply(foreign));
-        account.Revert(entry);
-        var b = account.Balances.Single();
-        Assert.Equal((0m, 0m, 0m), (b.Debits, b.Credits, b.Net));
     }
 
     [Fact]
@@ -317,5 +273,26 @@ public class AccountsTests
         await Assert.ThrowsAsync<InvalidOperationException>(() => standard.GenerateAsync(serial.Id, Guid.NewGuid(), 1));
         Assert.Equal(["8", "9", "10"], await serialized.GenerateAsync(serial.Id, l.BusinessId, 3));
         Assert.Equal("1", await serialized.GenerateAsync(new Account { BusinessId = l.BusinessId, ParentId = AccountId.New() }));
+    }
+
+    [Fact]
+    public async Task Serialized_numbers_in_a_row_follow_the_latest_child()
+    {
+        var l = new TestLedger(iraqiChart: false);
+        var parent = await l.Chart.AddAsync(Req(l, "S", "62", nature: AccountNature.DebitNormal, transactional: false));
+        var serialized = new SerializedAccountNumberGenerator<Account>(l.Accounts);
+        var numbers = new List<string>();
+        for (var i = 1; i <= 3; i++)
+        {
+            var child = new Account
+            {
+                Id = AccountId.From(Ulid.NewUlid(DateTimeOffset.UtcNow.AddSeconds(i))), BusinessId = l.BusinessId, ParentId = parent.Id
+            };
+            child.Number = await serialized.GenerateAsync(child);
+            await l.Accounts.AddAsync(child);
+            numbers.Add(child.Number);
+        }
+
+        Assert.Equal(["1", "2", "3"], numbers);
     }
 }

@@ -87,6 +87,7 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
             Nature = addAccountRequest.Nature.Value,
             Number = addAccountRequest.Number ?? "",
             IsTransactional = addAccountRequest.IsTransactional,
+            IsProfitCenterEligible = addAccountRequest.IsProfitCenterEligible,
             ParentId = addAccountRequest.ParentId
         };
 
