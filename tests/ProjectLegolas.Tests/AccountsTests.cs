@@ -219,6 +219,21 @@ public class AccountsTests
     }
 
     [Fact]
+    public async Task GetEntriesAsync_pages_an_accounts_entries_by_id()
+    {
+        var l = await TestLedger.SeededAsync();
+        foreach (var amount in new[] { 1m, 2m, 3m })
+            await Post(l, ("18111", Debit, amount, "USD"), ("211", Credit, amount, "USD"));
+        var cash = await l.AccountAsync("18111");
+
+        var first = await l.Chart.GetEntriesAsync(cash.Id, limit: 2);
+        var rest = await l.Chart.GetEntriesAsync(cash.Id, first[^1].Id);
+
+        Assert.Equal([1m, 2m], first.Select(x => x.Money.Amount.Value));
+        Assert.Equal([3m], rest.Select(x => x.Money.Amount.Value));
+    }
+
+    [Fact]
     public async Task UpdateAsync_saves_edits_but_refuses_to_change_fixed_flags()
     {
         var l = await TestLedger.SeededAsync();
