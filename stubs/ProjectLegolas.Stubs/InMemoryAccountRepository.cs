@@ -190,13 +190,9 @@ public class InMemoryAccountRepository<TAccount>(InMemoryStore store) : IAccount
 
     private HashSet<AccountId> DescendantsOf(AccountId parentId)
     {
-        var found = new HashSet<AccountId>();
-        var next = new Queue<AccountId>([parentId]);
-        while (next.TryDequeue(out var id))
-        {
-            foreach (var child in store.Accounts.Where(x => x.ParentId == id && found.Add(x.Id)))
-                next.Enqueue(child.Id);
-        }
-        return found;
+        var found = new List<AccountId> { parentId };
+        for (var i = 0; i < found.Count; i++)
+            found.AddRange(store.Accounts.Where(x => x.ParentId == found[i]).Select(x => x.Id));
+        return found.Skip(1).ToHashSet();
     }
 }
