@@ -167,7 +167,7 @@ public class AccountsTests
         TransactionAccountOption option, string included, string excluded)
     {
         var l = await TestLedger.SeededAsync();
-        var found = await l.Chart.GetAsync(option, new GetAccountsQuery<Account> { BusinessId = l.BusinessId, Limit = 100 });
+        var found = await l.Chart.GetAsync(option, new GetAccountsQuery<Account> { BusinessId = l.BusinessId, Numbers = [included, excluded] });
 
         Assert.Contains(found, x => x.Number == included);
         Assert.DoesNotContain(found, x => x.Number == excluded);

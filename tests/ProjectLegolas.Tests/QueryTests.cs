@@ -22,7 +22,7 @@ public class QueryTests
         {
             var transfer = Transaction.Create<CashTransferTransaction, CashTransferRequest>(new CashTransferRequest
             {
-                BusinessId = ledger.BusinessId, FromAccountId = cash.Id, ToAccountId = i == 2 ? customer.Id : otherCash.Id,
+                Id = TransactionId.From(Ulid.NewUlid(start.AddDays(i))), BusinessId = ledger.BusinessId, FromAccountId = cash.Id, ToAccountId = i == 2 ? customer.Id : otherCash.Id,
                 Money = new MoneyDto("IQD", 10m), Timestamp = start.AddDays(i), Note = i == 1 ? "rent" : "",
                 ProfitCenterId = i == 2 ? centre.Id : null
             });
