@@ -49,9 +49,13 @@ public class InMemoryTransactionRepository<TTransaction>(InMemoryStore store) : 
         return Task.CompletedTask;
     }
 
+    /// <summary>
+    /// Removes the transaction with its journal entries, as a database removes a transaction's lines with it.
+    /// </summary>
     public Task DeleteAsync(TTransaction transaction, CancellationToken cancellationToken = default)
     {
         store.Changed(store.Transactions.RemoveAll(x => x.Id == transaction.Id));
+        store.Changed(store.JournalEntries.RemoveAll(x => x.TransactionId == transaction.Id));
         return Task.CompletedTask;
     }
 

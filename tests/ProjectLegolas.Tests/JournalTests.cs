@@ -188,9 +188,11 @@ public class JournalTests
         Assert.Equal(-30m, Net(customer));
         Assert.Null(await ledger.Journal.GetTransactionAsync<ReceiptTransaction>(deleted.Id));
         Assert.NotNull(await ledger.Journal.GetTransactionAsync<ReceiptTransaction>(kept.Id));
+        Assert.Empty(await ledger.Journal.GetEntriesAsync(deleted.Id));
 
         await ledger.Journal.RevertAsync<ReceiptTransaction, Account>(kept);
         Assert.Equal(0m, Net(cash));
+        Assert.Equal(2, (await ledger.Journal.GetEntriesAsync(kept.Id)).Length);
     }
 
     [Fact]
