@@ -162,6 +162,7 @@ public class AccountsTests
     [InlineData(TransactionAccountOption.CashTransferAccountTo, "18111", "26141")]
     [InlineData(TransactionAccountOption.BuyVendor, "26141", "18411")]
     [InlineData(TransactionAccountOption.SaleRevenue, "42111", "424")]
+    [InlineData(TransactionAccountOption.SaleCustomer, "18411", "18111")]
     [InlineData(TransactionAccountOption.OpeningBalanceNew, "18111", "1371")]
     public async Task GetAsync_by_transaction_option_returns_transactional_accounts_in_its_range(
         TransactionAccountOption option, string included, string excluded)
@@ -200,6 +201,11 @@ public class AccountsTests
         Assert.Equal(("3511", false, parent.Nature), (parent.Number, parent.IsTransactional, cogs.Nature));
         Assert.Equal(cogs.Id, (await l.Chart.FindFrequentlyUsedAccountAsync(l.BusinessId, CommonAccountOption.COGS)).Id);
         Assert.Equal(before + 1, l.Store.Accounts.Count);
+        var inventoryDifferences = await l.Chart.FindFrequentlyUsedAccountAsync(l.BusinessId, CommonAccountOption.InventoryDifferences);
+        Assert.Equal(inventoryDifferences.Id, (await l.Chart.FindFrequentlyUsedAccountAsync(l.BusinessId, CommonAccountOption.InventoryDifferences)).Id);
+        Assert.Equal(("16651/2", "16651/1"), (inventoryDifferences.Number,
+            (await l.Chart.FindFrequentlyUsedAccountAsync(l.BusinessId, CommonAccountOption.CashDifferences)).Number));
+        Assert.Equal(before + 3, l.Store.Accounts.Count);
         await Assert.ThrowsAsync<NotImplementedException>(() => l.Chart.FindFrequentlyUsedAccountAsync(l.BusinessId, CommonAccountOption.Cash));
         await Assert.ThrowsAsync<InvalidOperationException>(() => l.Chart.FindFrequentlyUsedAccountAsync(Guid.NewGuid(), CommonAccountOption.COGS));
         var basic = new TestLedger(iraqiChart: false);
@@ -280,10 +286,13 @@ public class AccountsTests
         var serial = await l.Chart.AddAsync(Req(l, "S", "62", nature: AccountNature.DebitNormal, transactional: false));
         await l.Chart.AddAsync(Req(l, "C1", parent: parent.Id));
         await l.Chart.AddAsync(Req(l, "S7", "7", serial.Id));
+        var group = await l.Chart.AddAsync(Req(l, "G", "60/9", parent.Id, transactional: false));
+        Assert.Equal("60/9/1", (await l.Chart.AddAsync(Req(l, "G1", parent: group.Id))).Number);
         var standard = new StandardAccountNumberGenerator<Account>(l.Accounts);
         var serialized = new SerializedAccountNumberGenerator<Account>(l.Accounts);
 
         Assert.Equal(["60/2", "60/3", "60/4"], await standard.GenerateAsync(parent.Id, l.BusinessId, 3));
+        Assert.Equal(["60/9/2"], await standard.GenerateAsync(group.Id, l.BusinessId, 1));
         Assert.Empty(await standard.GenerateAsync(null, l.BusinessId, 3));
         await Assert.ThrowsAsync<InvalidOperationException>(() => standard.GenerateAsync(serial.Id, Guid.NewGuid(), 1));
         Assert.Equal(["8", "9", "10"], await serialized.GenerateAsync(serial.Id, l.BusinessId, 3));

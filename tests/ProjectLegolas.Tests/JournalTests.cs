@@ -70,6 +70,9 @@ public class JournalTests
         Assert.EndsWith("doesn't belong to the same business as the transaction",
             (await ledger.Journal.TryAppendAsync(Transfer(ledger, cash, strangerCash, 5m))).error);
         await Assert.ThrowsAsync<InvalidOperationException>(() => ledger.Journal.AppendAsync(Transfer(ledger, cash, parent, 5m)));
+        var unknown = Transaction.Create<CashTransferTransaction, CashTransferRequest>(new CashTransferRequest
+            { BusinessId = ledger.BusinessId, FromAccountId = cash.Id, ToAccountId = AccountId.New(), Money = new MoneyDto("IQD", 5m) });
+        Assert.Equal((false, "Not all accounts were found."), await ledger.Journal.TryAppendAsync(unknown));
         Assert.Empty(ledger.Store.Transactions);
         Assert.Empty(ledger.Store.JournalEntries);
     }
@@ -263,7 +266,11 @@ public class JournalTests
             ledger.Services.GetRequiredService<ITransactionNumberGenerator>());
 #pragma warning restore CS0618
         var receipt = Receipt(ledger, cash, customer, 70m);
+        var unknown = Transaction.Create<ReceiptTransaction, ReceiptRequest>(new ReceiptRequest
+            { BusinessId = ledger.BusinessId, CashAccountId = cash.Id, PayerAccountId = AccountId.New(), Money = new MoneyDto("IQD", 5m) });
 
+        Assert.Equal((false, "Not all accounts were found."), await journal.TryAppendAsync(unknown));
+        Assert.Null(await journal.GetTransactionAsync(unknown.Id));
         await journal.AppendAsync(receipt);
         Assert.Equal(70m, Net(cash));
         Assert.Equal(2, (await journal.GetEntriesAsync(receipt.Id)).Length);

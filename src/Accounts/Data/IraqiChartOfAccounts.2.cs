@@ -6,7 +6,7 @@ namespace ProjectLegolas.Accounts.Data;
 public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> where TAccount : Account, new()
 {
     /// <summary>
-    /// Maps an option to its parent number and Arabic account name. Only six options have entries
+    /// Maps an option to its parent number and Arabic account name. Only eight options have entries
     /// here; any other option, such as Cash or Vendors, throws NotImplementedException.
     /// </summary>
     private (string parentNumber, string name) GetFrequentlyUsedAccountNumberAndName(CommonAccountOption option) => option switch
@@ -18,6 +18,8 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             "إيرادات المبيعات"),
         CommonAccountOption.Capital => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.Capital], "رأس المال المدفوع"),
         CommonAccountOption.COGS => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.COGS], "تكلفة البضائع المباعة"),
+        CommonAccountOption.InventoryDifferences => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.InventoryDifferences], "حساب فروقات مخزنية"),
+        CommonAccountOption.CashDifferences => (FrequentlyUsedOptionsParentNumbers[CommonAccountOption.CashDifferences], "حساب فروقات نقدية"),
         _ => throw new NotImplementedException($"Option {option} is not implemented.")
     };
 

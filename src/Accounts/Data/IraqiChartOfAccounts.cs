@@ -29,7 +29,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             [nameof(IHasMoneyRetailRevenue)] = x => x.Number.StartsWith("421"),
 
             [nameof(IHasMoneyProductReceipt)] =
-                x => x.Number.StartsWith("37") || x.Number.StartsWith("371") && !x.Number.StartsWith("3717"),
+                x => (x.Number.StartsWith("37") || x.Number.StartsWith("371")) && !x.Number.StartsWith("3717"),
         };
 
     /// <summary>
@@ -54,7 +54,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             [CommonAccountOption.CashDifferences] = "16651",
             [CommonAccountOption.Capital] = "211",
             [CommonAccountOption.COGS] = "3511",
-            [CommonAccountOption.Customers] = "1631",
+            [CommonAccountOption.Customers] = "1841",
             [CommonAccountOption.GivenDiscount] = "392",
             [CommonAccountOption.Inventory] = "1371",
             [CommonAccountOption.InventoryDifferences] = "16651",
@@ -1572,7 +1572,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         var newAccount = new TAccount
         {
             BusinessId = businessId,
-            Number = number + "/1",
+            Number = FrequentlyUsedOptionsNumbers[option],
             Name = name,
             IsTransactional = true,
             IsProfitCenterEligible = number.StartsWith('3') || number.StartsWith('4'),

@@ -784,7 +784,7 @@ public override async Task<TAccount> FindFrequentlyUsedAccountAsync(
     account = new TAccount
     {
         BusinessId = businessId,
-        Number = $"{number}/1",
+        Number = FrequentlyUsedOptionsNumbers[option],
         Name = name,
 
         IsTransactional = true,

@@ -79,11 +79,11 @@ public class StandardAccountNumberGenerator<TAccount>(
         {
             // format is {parentNumber}/{childCount}
             var numberSplit = lastChild.Number.Split('/');
-            // Only numbers with exactly one slash are accepted. The prefix is taken from the
-            // child's own number, not from the parent record.
-            if (numberSplit.Length == 2)
+            // Only numbers with a slash are accepted. The prefix, everything before the last
+            // slash, is taken from the child's own number, not from the parent record.
+            if (numberSplit.Length >= 2)
             {
-                return (numberSplit[0], int.Parse(numberSplit[1]));
+                return (string.Join('/', numberSplit[..^1]), int.Parse(numberSplit[^1]));
             }
             
             throw new InvalidOperationException($"Invalid account number.");

@@ -35,21 +35,20 @@ public readonly struct AccountId :
     public static AccountId From(string x) => From(System.Ulid.Parse(x));
     public static bool operator >(AccountId left, AccountId right)
     {
-        // These operators compare the Base32 text of the two Ulids using the current culture's
-        // string comparison. CompareTo uses Ulid's own ordering, so the two can disagree.
-        return left.Value.ToString().CompareTo(right.Value.ToString()) > 0;
+        // These operators use Ulid's own ordering, as CompareTo does.
+        return left.Value.CompareTo(right.Value) > 0;
     }
     public static bool operator <(AccountId left, AccountId right)
     {
-        return left.Value.ToString().CompareTo(right.Value.ToString()) < 0;
+        return left.Value.CompareTo(right.Value) < 0;
     }
     public static bool operator >=(AccountId left, AccountId right)
     {
-        return left.Value.ToString().CompareTo(right.Value.ToString()) >= 0;
+        return left.Value.CompareTo(right.Value) >= 0;
     }
     public static bool operator <=(AccountId left, AccountId right)
     {
-        return left.Value.ToString().CompareTo(right.Value.ToString()) <= 0;
+        return left.Value.CompareTo(right.Value) <= 0;
     }
 
     private static Validation Validate(global::System.Ulid input)

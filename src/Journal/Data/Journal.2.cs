@@ -9,7 +9,7 @@ namespace ProjectLegolas.Journal.Data;
 [Obsolete("Use IJournal and Journal instead.")]
 public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJournalEntry>
     where TTransaction : Transaction
-    where TJournalEntry : JournalEntry
+    where TJournalEntry : JournalEntry, new()
 {
     protected readonly IJournalEntryRepository<TJournalEntry> JournalEntryRepository;
     protected readonly ITransactionRepository<TTransaction> TransactionRepository;
@@ -61,6 +61,9 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
         var accountIds = journalEntries.Select(x => x.AccountId).Distinct().ToArray();
 
         var accounts = (await chartOfAccounts.FindAsync(accountIds, cancellationToken)).Values.ToArray();
+        // An entry for an account that the chart does not hold rejects the append.
+        if (accounts.Length != accountIds.Length)
+            return (false, "Not all accounts were found.");
 
         #region Validation
 
@@ -134,7 +137,7 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
 
         // New entry objects are built with their own Money, so the repository and the balance
         // update each get separate instances from the caller's entries.
-        var entries = journalEntries.Select(e => new JournalEntry
+        var entries = journalEntries.Select(e => new TJournalEntry
             {
                 Id = e.Id,
                 AccountId = e.AccountId,
@@ -145,14 +148,14 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
                 Type = e.Type,
                 Note = e.Note,
                 Timestamp = e.Timestamp
-            } as TJournalEntry)
+            })
             .ToArray();
 
         await JournalEntryRepository.AddAsync(new JournalEntryRepositoryAppendEntries<TJournalEntry>(entries.ToArray()),
             cancellationToken);
 
         var accountEntries = journalEntries.Select(e =>
-            new JournalEntry
+            new TJournalEntry
             {
                 Id = e.Id,
                 AccountId = e.AccountId,
@@ -163,7 +166,7 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
                 Type = e.Type,
                 Note = e.Note,
                 Timestamp = e.Timestamp
-            } as TJournalEntry).ToArray();
+            }).ToArray();
 
         // Balances are applied only after both the transaction and its entries have been handed to
         // the repositories.

@@ -76,6 +76,12 @@ public class Journal : IJournal
         // use it.
         AccountId[] accountIds = entries.Select(x => x.AccountId).Distinct().ToArray();
         TAccount[] accounts = [..(await chartOfAccounts.FindAsync(accountIds, cancellationToken)).Values];
+        // An entry for an account that the chart does not hold rejects the append.
+        if (accounts.Length != accountIds.Length)
+        {
+            return (false, "Not all accounts were found.");
+        }
+
         HashSet<AccountId> profitCenterEligibleAccountIds = accounts
             .Where(x => x.IsProfitCenterEligible)
             .Select(x => x.Id)

@@ -51,7 +51,7 @@ public class PaymentTransaction : Transaction
     protected override void Validate<TTransaction, TRequest>(TRequest request)
     {
         // Turns a failed IsValid result into an exception, so an invalid request stops before any
-        // property or journal line is written.
+        // journal line is written.
         var (isValid, message) = IsValid<TTransaction, TRequest>(request);
         if (!isValid) throw new InvalidDataException(message);
     }
