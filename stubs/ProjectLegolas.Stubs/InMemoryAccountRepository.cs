@@ -88,9 +88,9 @@ public class InMemoryAccountRepository<TAccount>(InMemoryStore store) : IAccount
 
     public Task UpdateAsync(TAccount account, CancellationToken ct = default) => UpdateRangeAsync([account], ct);
 
-    public Task UpdateRangeAsync(IEnumerable<TAccount> account, CancellationToken ct = default)
+    public Task UpdateRangeAsync(IEnumerable<TAccount> accounts, CancellationToken ct = default)
     {
-        foreach (var item in account)
+        foreach (var item in accounts)
         {
             var index = store.Accounts.FindIndex(x => x.Id == item.Id);
             if (index < 0)
@@ -106,9 +106,9 @@ public class InMemoryAccountRepository<TAccount>(InMemoryStore store) : IAccount
     /// <summary>
     /// Accounts are soft-deleted: DeletedAt is set and the row stays.
     /// </summary>
-    public Task DeleteRangeAsync(IEnumerable<TAccount> account, CancellationToken ct = default)
+    public Task DeleteRangeAsync(IEnumerable<TAccount> accounts, CancellationToken ct = default)
     {
-        foreach (var item in account)
+        foreach (var item in accounts)
         {
             item.DeletedAt = DateTimeOffset.UtcNow;
             store.Changed();

@@ -111,8 +111,8 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
         {
             // Unlike the request overload, this one treats a soft-deleted parent as not found and
             // ignores soft-deleted accounts in the duplicate-name check.
-            var parenetExists = await Repository.AnyAsync(x => x.Id == account.ParentId!.Value && x.DeletedAt == null, cancellationToken);
-            if (!parenetExists)
+            var parentExists = await Repository.AnyAsync(x => x.Id == account.ParentId!.Value && x.DeletedAt == null, cancellationToken);
+            if (!parentExists)
             {
                 throw new InvalidOperationException("Parent account " + account.ParentId + " not found");
             }
@@ -301,9 +301,9 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
         await Repository.UpdateAsync(account, cancellationToken);
     }
 
-    public virtual async Task UpdateRangeAsync(IEnumerable<TAccount> account, CancellationToken cancellationToken = default)
+    public virtual async Task UpdateRangeAsync(IEnumerable<TAccount> accounts, CancellationToken cancellationToken = default)
     {
-        await Repository.UpdateRangeAsync(account, cancellationToken);
+        await Repository.UpdateRangeAsync(accounts, cancellationToken);
     }
 
     public virtual Task DeleteAsync(TAccount account, CancellationToken cancellationToken = default)
@@ -311,9 +311,9 @@ public class ChartOfAccounts<TAccount>(IAccountRepository<TAccount> repository, 
         return Repository.DeleteAsync(account, cancellationToken);
     }
 
-    public virtual Task DeleteRangeAsync(IEnumerable<TAccount> account, CancellationToken cancellationToken = default)
+    public virtual Task DeleteRangeAsync(IEnumerable<TAccount> accounts, CancellationToken cancellationToken = default)
     {
-        return Repository.DeleteRangeAsync(account, cancellationToken);
+        return Repository.DeleteRangeAsync(accounts, cancellationToken);
     }
 
     public virtual Task DeleteAsync(AccountId accountId, CancellationToken cancellationToken = default)

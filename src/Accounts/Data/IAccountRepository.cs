@@ -37,9 +37,9 @@ public interface IAccountRepository<TAccount> where TAccount : Account
     /// </summary>
     Task<bool> AnyAsync(Expression<Func<TAccount, bool>> predicate, CancellationToken ct = default);
     Task UpdateAsync(TAccount account, CancellationToken ct = default);
-    Task UpdateRangeAsync(IEnumerable<TAccount> account, CancellationToken ct = default);
+    Task UpdateRangeAsync(IEnumerable<TAccount> accounts, CancellationToken ct = default);
     Task DeleteAsync(TAccount account, CancellationToken ct = default);
-    Task DeleteRangeAsync(IEnumerable<TAccount> account, CancellationToken ct = default);
+    Task DeleteRangeAsync(IEnumerable<TAccount> accounts, CancellationToken ct = default);
     Task DeleteAsync(AccountId accountId, CancellationToken ct = default);
     Task<int> CountAsync<TQuery>(TQuery query, CancellationToken ct = default) where TQuery : GetAccountsQuery<TAccount>;
     /// <summary>

@@ -1416,12 +1416,12 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
     public override async Task<TAccount[]> SeedAsync(Guid businessId, CancellationToken cancellationToken = default)
     {
         // Check if accounts already exist
-        var yes = await Repository.AnyAsync(new GetAccountsQuery<TAccount>
+        var accountsExist = await Repository.AnyAsync(new GetAccountsQuery<TAccount>
         {
             BusinessId = businessId
         }, cancellationToken);
 
-        if (yes)
+        if (accountsExist)
             return [];
 
         var request = new AccountTreeRequest
@@ -1477,13 +1477,13 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         if (query.Option == null)
             return queryable;
 
-        if (FrequentlyUsedOptionsParentNumbers.TryGetValue(query.Option.Value, out var num))
+        if (FrequentlyUsedOptionsParentNumbers.TryGetValue(query.Option.Value, out var parentNumber))
         {
             // This is a prefix match, so it returns the parent and all its descendants, whether or
             // not they are transactional. Because CashDifferences and InventoryDifferences share
             // "16651", both options return the same set.
             return queryable
-                .Where(x => x.Number.StartsWith(num));
+                .Where(x => x.Number.StartsWith(parentNumber));
         }
 
         // The throw is reached only when an option has no parent number in the table.
@@ -1514,11 +1514,11 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         if (query.TargetTransactionTypes is null or { Length: <= 0 })
             return queryable;
 
-        var compiled = GetAccountTransactionValidityExpression(query.TargetTransactionTypes);
+        var validityExpression = GetAccountTransactionValidityExpression(query.TargetTransactionTypes);
 
         var filtered = queryable
             .Where(x => x.IsTransactional)
-            .Where(compiled);
+            .Where(validityExpression);
 
         return filtered;
     }
@@ -1564,7 +1564,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         if (parent is null)
             throw new InvalidOperationException($"Parent account for option {option} not found.");
 
-        var (number, name) = GetFrequentlyUsedAccountNumberAndName(option);
+        var (parentNumber, name) = GetFrequentlyUsedAccountNumberAndName(option);
 
         // The child inherits its nature from the parent. It counts as profit-centre eligible only
         // when its number starts with '3' or '4', which is the expense and revenue range used by
@@ -1575,7 +1575,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             Number = FrequentlyUsedOptionsNumbers[option],
             Name = name,
             IsTransactional = true,
-            IsProfitCenterEligible = number.StartsWith('3') || number.StartsWith('4'),
+            IsProfitCenterEligible = parentNumber.StartsWith('3') || parentNumber.StartsWith('4'),
             Id = AccountId.New(),
             ParentId = parent.Id,
             Nature = parent.Nature
@@ -1598,12 +1598,12 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
 
         if (addAccountRequest.ParentId.HasValue)
         {
-            var p = await Repository.FindAsync(addAccountRequest.ParentId.Value, cancellationToken) ??
-                    throw new InvalidOperationException($"Parent account {addAccountRequest.ParentId} not found");
+            var parent = await Repository.FindAsync(addAccountRequest.ParentId.Value, cancellationToken) ??
+                         throw new InvalidOperationException($"Parent account {addAccountRequest.ParentId} not found");
 
             // The request object is changed in place: its Nature is taken from the parent, and its
             // Name is trimmed below. Callers that reuse the request will see these changes.
-            addAccountRequest.Nature = p.Nature;
+            addAccountRequest.Nature = parent.Nature;
         }
 
         // After the parent lookup this check always passes, because either the parent's nature or
@@ -1773,7 +1773,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         if (option is TransactionAccountOption.PaymentPayee or TransactionAccountOption.ReceiptPayer)
             return x => x.Number.StartsWith("1") || x.Number.StartsWith("2");
 
-        var numPrefix = option switch
+        var numberPrefix = option switch
         {
             TransactionAccountOption.BuyCash => FrequentlyUsedOptionsParentNumbers[CommonAccountOption.Cash],
             TransactionAccountOption.BuyDiscount => FrequentlyUsedOptionsParentNumbers[CommonAccountOption.ReceivedDiscount],
@@ -1807,11 +1807,11 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             _ => throw new NotImplementedException($"Option {option} is not implemented.")
         };
 
-        if (numPrefix is null)
+        if (numberPrefix is null)
             return x => true;
 
         // The prefix is captured in a closure, so each call builds a separate expression for the
         // query provider to translate.
-        return x => x.Number.StartsWith(numPrefix);
+        return x => x.Number.StartsWith(numberPrefix);
     }
 }

@@ -18,7 +18,7 @@ public partial class IraqiIntlChartOfAccounts<TAccount> : ChartOfAccounts<TAccou
     /// name. Any option without an arm throws NotImplementedException, so a new option needs both a
     /// map entry and an arm here.
     /// </summary>
-    private (string PrettyNumber, string DefaultName) GetFrequentlyUsedOptionDefaults(CommonAccountOption option)
+    private (string parentNumber, string name) GetDefaultFrequentlyUsedAccountInformation(CommonAccountOption option)
     {
         return option switch
         {

@@ -617,11 +617,11 @@ public override Task<bool> IsValidAccountForTransactionAsync<TTransaction>(
     // This is the simple name without its namespace, so same-named types in different namespaces
     // share one rule. A generic type's name carries its arity suffix (for example "Foo`1") and
     // will not match a plain key.
-    var currentTransactioName = typeof(TTransaction).Name;
+    var currentTransactionName = typeof(TTransaction).Name;
 
-    if (_compiledTransactionTypeValidationRules.TryGetValue(currentTransactioName,
-            out var transactionOptionValidator))
-        return Task.FromResult(transactionOptionValidator(account));
+    if (_compiledTransactionTypeValidationRules.TryGetValue(currentTransactionName,
+            out var rule))
+        return Task.FromResult(rule(account));
 
     // A transaction type with no rule accepts any transactional, numbered account.
     return Task.FromResult(true);
@@ -777,7 +777,7 @@ public override async Task<TAccount> FindFrequentlyUsedAccountAsync(
     if (parentAccount is null)
         throw new InvalidOperationException($"Parent account for option {option} not found.");
 
-    var (number, name) = GetDefaultFrequentlyUsedAccountInformation(option);
+    var (parentNumber, name) = GetDefaultFrequentlyUsedAccountInformation(option);
 
     // The nature is always inherited from the parent. Accounts whose number starts with '3' or '4'
     // are marked profit-center eligible, and this flag cannot be changed later in UpdateAsync.
@@ -788,7 +788,7 @@ public override async Task<TAccount> FindFrequentlyUsedAccountAsync(
         Name = name,
 
         IsTransactional = true,
-        IsProfitCenterEligible = number.StartsWith('3') || number.StartsWith('4'),
+        IsProfitCenterEligible = parentNumber.StartsWith('3') || parentNumber.StartsWith('4'),
 
         Id = AccountId.New(),
         ParentId = parentAccount.Id,

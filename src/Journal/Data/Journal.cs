@@ -399,16 +399,16 @@ public class Journal : IJournal
 
         decimal running = opening;
 
-        foreach (AccountStatement journalEntry in accountStatements)
+        foreach (AccountStatement statement in accountStatements)
         {
             // Sign rule: on a debit-nature account, debits are negative and credits positive; on a
             // credit-nature account it is the reverse. Example for a debit-nature account starting
             // at 0: a credit of 100 gives a running balance of 100, then a debit of 40 gives 60.
             decimal balance = account.Nature is AccountNature.DebitNormal
-                ? journalEntry.Type is JournalEntryType.Debit ? -journalEntry.Amount.Value : journalEntry.Amount.Value
-                : journalEntry.Type is JournalEntryType.Credit ? -journalEntry.Amount.Value : journalEntry.Amount.Value;
+                ? statement.Type is JournalEntryType.Debit ? -statement.Amount.Value : statement.Amount.Value
+                : statement.Type is JournalEntryType.Credit ? -statement.Amount.Value : statement.Amount.Value;
             running += balance;
-            journalEntry.Balance = running;
+            statement.Balance = running;
         }
 
         // The carried-forward line is added only for a full, unpaginated page with a non-zero
