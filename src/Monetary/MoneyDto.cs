@@ -1,5 +1,3 @@
-using Vogen;
-
 namespace ProjectLegolas.Monetary;
 
 /// <summary>

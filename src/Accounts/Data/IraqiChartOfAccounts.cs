@@ -1445,10 +1445,8 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
 
         // Only a non-transactional account with exactly this number counts as the parent. A
         // transactional account that shares the number is ignored.
-        var account = Repository.FindAsync(
+        return Repository.FindAsync(
             x => x.BusinessId == businessId && x.Number == number && x.IsTransactional == false, cancellationToken);
-
-        return account;
     }
 
     public override Task<TAccount[]> GetAsync<TQuery>(TQuery query,
@@ -1542,11 +1540,9 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
 
         // The account must match the number exactly and be transactional, which keeps the
         // non-transactional parent with a similar number from matching.
-        var item = Repository.FindAsync(
+        return Repository.FindAsync(
             x => x.BusinessId == businessId && x.Number == number && x.IsTransactional,
             cancellationToken);
-
-        return item;
     }
 
     public override async Task<TAccount> FindFrequentlyUsedAccountAsync(Guid businessId, CommonAccountOption option,
@@ -1569,7 +1565,7 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
         // The child inherits its nature from the parent. It counts as profit-centre eligible only
         // when its number starts with '3' or '4', which is the expense and revenue range used by
         // the rules above.
-        var newAccount = new TAccount
+        account = new TAccount
         {
             BusinessId = businessId,
             Number = FrequentlyUsedOptionsNumbers[option],
@@ -1580,8 +1576,6 @@ public partial class IraqiChartOfAccounts<TAccount> : ChartOfAccounts<TAccount> 
             ParentId = parent.Id,
             Nature = parent.Nature
         };
-
-        account = newAccount;
 
         await AddAsync(account, cancellationToken);
 

@@ -25,9 +25,7 @@ public class SerializedAccountNumberGenerator<TAccount>(
         var lastNumber = nextAccount?.Number ?? "0";
                 
         // increment `?/number` by 1 -> `?/number+1`
-        var newNumber = (int.Parse(lastNumber) + 1).ToString();
-
-        return newNumber;
+        return (int.Parse(lastNumber) + 1).ToString();
     }
 
     /// <summary>

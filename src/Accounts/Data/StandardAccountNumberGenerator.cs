@@ -28,9 +28,7 @@ public class StandardAccountNumberGenerator<TAccount>(
             account.BusinessId,
             cancellationToken);
 
-        var generatedNumber = $"{parentNumber}/{childCount + 1}";
-        
-        return generatedNumber;
+        return $"{parentNumber}/{childCount + 1}";
     }
 
     /// <summary>
@@ -86,7 +84,7 @@ public class StandardAccountNumberGenerator<TAccount>(
                 return (string.Join('/', numberSplit[..^1]), int.Parse(numberSplit[^1]));
             }
             
-            throw new InvalidOperationException($"Invalid account number.");
+            throw new InvalidOperationException("Invalid account number.");
         }
 
         // This lookup is reached only when the parent has no transactional child, so the parent's
@@ -95,12 +93,12 @@ public class StandardAccountNumberGenerator<TAccount>(
 
         if (parent is null)
         {
-            throw new InvalidOperationException($"Parent account not found.");
+            throw new InvalidOperationException("Parent account not found.");
         }
         
         if (parent.BusinessId != businessId)
         {
-            throw new InvalidOperationException($"Parent account does not belong to the same business.");
+            throw new InvalidOperationException("Parent account does not belong to the same business.");
         }
 
         // A child count of 0 makes the first child "{parentNumber}/1".

@@ -151,7 +151,7 @@ public class Journal<TTransaction, TJournalEntry> : IJournal<TTransaction, TJour
             })
             .ToArray();
 
-        await JournalEntryRepository.AddAsync(new JournalEntryRepositoryAppendEntries<TJournalEntry>(entries.ToArray()),
+        await JournalEntryRepository.AddAsync(new JournalEntryRepositoryAppendEntries<TJournalEntry>(entries),
             cancellationToken);
 
         var accountEntries = journalEntries.Select(e =>

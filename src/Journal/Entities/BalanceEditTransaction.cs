@@ -117,7 +117,7 @@ public class BalanceEditTransaction : Transaction
 
         DifferencesAccountId = balanceEditRequest.DifferencesAccount.Id;
         AccountId = balanceEditRequest.Account.Id;
-        NewBalance = (Money)balanceEditRequest.Money;
+        NewBalance = balanceEditRequest.Money;
         NewBalanceState = balanceEditRequest.BalanceState;
     }
 }

@@ -1,4 +1,3 @@
-using ProjectLegolas.Journal;
 using ProjectLegolas.Accounts.Entities;
 using ProjectLegolas.Journal.Dtos;
 namespace ProjectLegolas.Journal.Entities;

@@ -1,4 +1,3 @@
-using ProjectLegolas.Journal;
 using ProjectLegolas.Accounts.Entities;
 using ProjectLegolas.Monetary;
 namespace ProjectLegolas.Journal.Entities;

@@ -10,10 +10,6 @@ namespace ProjectLegolas.Journal.Entities;
 /// </summary>
 public class ReturnBuyTransaction : Transaction
 {
-    public ReturnBuyTransaction()
-    {
-    }
-
     public AccountId CustomerAccountId { get; set; }
 
     public Account? CustomerAccount { get; set; }
