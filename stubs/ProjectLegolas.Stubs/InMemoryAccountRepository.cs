@@ -91,13 +91,7 @@ public class InMemoryAccountRepository<TAccount>(InMemoryStore store) : IAccount
     public Task UpdateRangeAsync(IEnumerable<TAccount> accounts, CancellationToken ct = default)
     {
         foreach (var item in accounts)
-        {
-            var index = store.Accounts.FindIndex(x => x.Id == item.Id);
-            if (index < 0)
-                throw new InvalidOperationException($"Account {item.Id} is not stored");
-            store.Accounts[index] = item;
-            store.Changed();
-        }
+            store.Replace(store.Accounts, x => x.Id == item.Id, item, $"Account {item.Id}");
         return Task.CompletedTask;
     }
 

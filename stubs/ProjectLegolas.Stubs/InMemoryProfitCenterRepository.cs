@@ -47,11 +47,7 @@ public class InMemoryProfitCenterRepository(InMemoryStore store) : IProfitCenter
 
     public Task UpdateAsync(ProfitCenter entity, CancellationToken cancellationToken = default)
     {
-        var index = store.ProfitCenters.FindIndex(x => x.Id == entity.Id);
-        if (index < 0)
-            throw new InvalidOperationException($"Profit center {entity.Id} is not stored");
-        store.ProfitCenters[index] = entity;
-        store.Changed();
+        store.Replace(store.ProfitCenters, x => x.Id == entity.Id, entity, $"Profit center {entity.Id}");
         return Task.CompletedTask;
     }
 

@@ -19,6 +19,18 @@ public class InMemoryStore
     public void Changed(int count = 1) => _changes += count;
 
     /// <summary>
+    /// Updates one stored row: the item takes the place of the one that matches.
+    /// </summary>
+    public void Replace<T>(List<T> items, Predicate<T> match, T item, string description)
+    {
+        var index = items.FindIndex(match);
+        if (index < 0)
+            throw new InvalidOperationException($"{description} is not stored");
+        items[index] = item;
+        Changed();
+    }
+
+    /// <summary>
     /// How many changes were made since the last call.
     /// </summary>
     public int TakeChanges()

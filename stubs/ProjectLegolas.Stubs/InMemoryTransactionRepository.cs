@@ -41,11 +41,7 @@ public class InMemoryTransactionRepository<TTransaction>(InMemoryStore store) : 
 
     public Task UpdateAsync(TTransaction transaction, CancellationToken cancellationToken = default)
     {
-        var index = store.Transactions.FindIndex(x => x.Id == transaction.Id);
-        if (index < 0)
-            throw new InvalidOperationException($"Transaction {transaction.Id} is not stored");
-        store.Transactions[index] = transaction;
-        store.Changed();
+        store.Replace(store.Transactions, x => x.Id == transaction.Id, transaction, $"Transaction {transaction.Id}");
         return Task.CompletedTask;
     }
 
